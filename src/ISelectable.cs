@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface ISelectable 
+{ 
+    void OnSelect();
+    void OnDeselect();
+
+ }

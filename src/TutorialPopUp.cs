@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds only lastObj and has no behaviour of its own.
+/// </summary>
+public class TutorialPopUp : MonoBehaviour {
+	public GameObject lastObj;
+}
