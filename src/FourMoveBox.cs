@@ -113,7 +113,7 @@ public class FourMoveBox : BoxMover
 
         if (preAngle > -tOL && preAngle < tOL)
         {
-            tempMove = (int)MoveDirection.UP;
+            tempMove = (int)MoveDirection.Up;
         }
 
         else if (preAngle > (90f - tOL) && preAngle < (90f + tOL))
@@ -121,16 +121,16 @@ public class FourMoveBox : BoxMover
             // At 90° from up, the sign of x tells right from left.
             if (command.direction.x > 0)
             {
-                tempMove = (int)MoveDirection.RIGHT;
+                tempMove = (int)MoveDirection.Right;
             }
             else
             {
-                tempMove = (int)MoveDirection.LEFT;
+                tempMove = (int)MoveDirection.Left;
             }
         }
         else if (preAngle > (180f - tOL) && preAngle < (180f + tOL))
         {
-            tempMove = (int)MoveDirection.DOWN;
+            tempMove = (int)MoveDirection.Down;
         }
         else
         {

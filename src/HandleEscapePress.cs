@@ -18,14 +18,14 @@ public class HandleEscapePress : MonoBehaviour {
 
 	            // The blur effect is optional; the panel works without it.
 	            if (blurEffect)
-	                blurEffect.BlurIn();
+	                blurEffect.BlurIn(.18f);
 	        }
 	        else
 	        {
 	            quitPanel.SetActive(false);
                 SoundManager.instance.PlaySingle(SoundManager.instance.closeQuitPanel);
 	            if (blurEffect)
-	                blurEffect.BlurOut();
+	                blurEffect.BlurOut(-.18f);
 	        }
 	    }
 	}

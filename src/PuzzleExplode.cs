@@ -53,7 +53,7 @@ public class PuzzleExplode : MonoBehaviour {
         // The explosion lasts between 0.61 and 0.65 seconds.
         float rate = 1f / Random.Range(.61f, .65f);
 
-        StartCoroutine(m_CameraShake.Shake(.12f, .15f * 1.4f, 3));
+        StartCoroutine(m_CameraShake.Shake(.12f, .15f * 1.4f, 3, false));
 
         // Starting pos is the current pos
         var startPos = m_Transform.position;

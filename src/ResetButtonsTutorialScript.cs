@@ -111,7 +111,7 @@ public class ResetButtonsTutorialScript : TipScript {
 		yield return new WaitForSeconds(.3f);
 		EventManager.PostMessage(new ToggleBlockCommand(0));
 		yield return new WaitForSeconds(.3f);
-		EventManager.PostMessage(new MoveFourDirectionCommand(Vector3.down, fourMoveBox.GetInstanceID()));
+		EventManager.PostMessage(new MoveFourDirectionCommand(Vector3.down, fourMoveBox.GetInstanceID(), fourMoveBox.GetComponent<FourMoveBox>().linkChannel));
 		yield return new WaitForSeconds(.3f);
 		EventManager.PostMessage(new RotateContainerCommand(Vector3.right, 90f));
 		yield return new WaitForSeconds(.5f);
@@ -176,7 +176,7 @@ public class ResetButtonsTutorialScript : TipScript {
 	IEnumerator TipElevenSetup()
 	{
 		yield return new WaitForSeconds(.4f);
-		EventManager.PostMessage(new MoveFourDirectionCommand(Vector3.down, fourMoveBox.GetInstanceID()));
+		EventManager.PostMessage(new MoveFourDirectionCommand(Vector3.down, fourMoveBox.GetInstanceID(), fourMoveBox.GetComponent<FourMoveBox>().linkChannel));
 		yield return new WaitForSeconds(.3f);
 		EventManager.PostMessage(new UpdateTipTextMessage());
 		yield return new WaitForSeconds(tipEightWaitTime);

@@ -53,6 +53,7 @@ public class SoundManager : MonoBehaviour {
         menuMusic = musicSource.clip;
         // Music starts silent and is raised only by FadeInMusic.
         musicSource.volume = 0f;
+        currentMusicVolume = 0f;
     }
 
     public void InitFromSave(){
