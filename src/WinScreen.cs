@@ -23,6 +23,7 @@ public class WinScreen : MonoBehaviour {
 
     void OnEnable()
     {
+        nextPuzzleButton.SetActive(!CheckLastContainer());
         EventManager.PostMessage(new InputControlAllowedMessage(false));
     }
 
