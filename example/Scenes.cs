@@ -185,20 +185,23 @@ namespace Example
             hud.moveCountText.gameObject.SetActive(true);
             hudObject.SetActive(true);
 
+            var buttons = Make("Reset buttons", hudObject.transform);
+            var undo = UIButton("Undo", buttons.transform);
+            var reset = UIButton("Reset", buttons.transform);
+            var checkpoint = UIButton("Checkpoint", buttons.transform);
+            var toCheckpoint = UIButton("Back to checkpoint", buttons.transform);
+            buttons.SetActive(true);
+
             var placed = placeContainers?.Invoke();
             var levelObject = Make("LevelManager");
             var level = levelObject.AddComponent<LevelManager>();
             level.hud = hud;
             if (placed != null) level.containerList = placed;
             levelObject.SetActive(true);
-
-            var buttons = Make("Reset buttons", hudObject.transform);
-            UIButton("Undo", buttons.transform).onClick.AddListener(level.Undo);
-            UIButton("Reset", buttons.transform).onClick.AddListener(level.ResetToStart);
-            UIButton("Checkpoint", buttons.transform).onClick.AddListener(level.SetCheckpoint);
-            UIButton("Back to checkpoint", buttons.transform).onClick.AddListener(level.ResetToCheckpoint);
-            foreach (Transform child in Children(buttons.transform)) child.gameObject.SetActive(true);
-            buttons.SetActive(true);
+            undo.onClick.AddListener(level.Undo);
+            reset.onClick.AddListener(level.ResetToStart);
+            checkpoint.onClick.AddListener(level.SetCheckpoint);
+            toCheckpoint.onClick.AddListener(level.ResetToCheckpoint);
 
             var input = Make("InputManager");
             input.AddComponent<Regulator>();
