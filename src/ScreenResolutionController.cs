@@ -68,6 +68,7 @@ public class ScreenResolutionController : MonoBehaviour {
         prevX = propX = Screen.width;
         prevY = propY = Screen.height;
         prevFullscreen = propFullscreen = Screen.fullScreen;
+        prevIndex = propIndex = resolutionDropdown.value;
     }
 
     void AddResolutionOptions()

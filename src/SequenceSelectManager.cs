@@ -183,12 +183,13 @@ public class SequenceSelectManager : MonoBehaviour
             return;
         }
 
-        if (message.doReset) {
-            // A save reset relocks the two higher dimensions.
-            GameManager.instance.unlockedDimensions[2] = GameManager.instance.unlockedDimensions[3] = false;
-        }
         StartCoroutine(UpdateProgressSlidersAnimated());
         UpdateButtonActivation();
+        if (message.doReset) {
+            // A save reset relocks the two higher dimensions, after the check above still saw the
+            // old, full sliders.
+            GameManager.instance.unlockedDimensions[2] = GameManager.instance.unlockedDimensions[3] = false;
+        }
     }
 
     void UpdateProgressSliders()

@@ -54,6 +54,7 @@ public class SoundManager : MonoBehaviour {
         // Music starts silent and is raised only by FadeInMusic.
         musicSource.volume = 0f;
         currentMusicVolume = 0f;
+        InitFromSave();
     }
 
     public void InitFromSave(){
