@@ -188,6 +188,23 @@ public class LevelTests : LevelTest
         Button("Undo");
         Assert.Equal(new Vector3(1, 0, 0), Cell(box));
         Assert.Equal(new Vector3(1, 0, -1), Cell(pushers[1].gameObject));
+
+        var linked = Puzzle();
+        linked.Player(0, -1, -1);
+        linked.Finish(1, 1, 1);
+        linked.Pusher(-1, 0, -1, 0);
+        linked.Pusher(1, 0, -1, 0);
+        linked.container.allowLinkedPushers = true;
+        Play(linked);
+        pushers = level.currentContainer.GetComponentsInChildren<PusherBox>();
+        Click(-1, 0);
+        Click(-1, 0);
+        Assert.Equal(new Vector3(-1, 0, 0), Cell(pushers[0].gameObject));
+        Assert.Equal(new Vector3(1, 0, 0), Cell(pushers[1].gameObject));
+        Assert.Equal(1, LevelManager.moveCount);
+        Assert.Equal(3, Stack);
+        Button("Undo");
+        Assert.Equal(new Vector3(1, 0, -1), Cell(pushers[1].gameObject));
         NoScriptErrors();
     }
 

@@ -30,11 +30,9 @@ namespace UnityEngine
     {
         readonly System.Collections.Generic.Dictionary<string, Color> m_Colors = new System.Collections.Generic.Dictionary<string, Color>();
         /// <summary>The host's side: a blank material.</summary>
-        public Material(string name) { this.name = name; color = Color.white; }
+        public Material(string name) { this.name = name; }
         public Material(Material source) { name = source.name; foreach (var kv in source.m_Colors) m_Colors[kv.Key] = kv.Value; }
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public void SetColor(string name, Color value) => m_Colors[name] = value;
-        public Color GetColor(string name) => m_Colors.TryGetValue(name, out var c) ? c : Color.black;
     }
 
     public class MeshFilter : Component

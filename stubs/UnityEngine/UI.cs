@@ -126,7 +126,7 @@ namespace UnityEngine.UI
         public int value
         {
             get => m_Value;
-            set { value = Mathf.Clamp(value, 0, Math.Max(0, options.Count - 1)); if (m_Value == value) return; m_Value = value; onValueChanged.Invoke(value); }
+            set { value = Math.Clamp(value, 0, Math.Max(0, options.Count - 1)); if (m_Value == value) return; m_Value = value; onValueChanged.Invoke(value); }
         }
         public void ClearOptions() { options.Clear(); m_Value = 0; }
         public void AddOptions(List<string> texts) => options.AddRange(texts.Select(t => new OptionData(t)));
