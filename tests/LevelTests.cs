@@ -42,11 +42,9 @@ public class LevelTests : LevelTest
         Click(0, -1);
         Click(1, -1);
         Assert.Equal(2, LevelManager.moveCount);
-        Assert.True(hudWinScreen.activeSelf);
+        Assert.True(level.hud.winScreen.activeSelf);
         NoScriptErrors();
     }
-
-    GameObject hudWinScreen => level.hud.winScreen;
 
     [Fact]
     public void LinkedArrowBoxesSlideTogetherAsOneUndoableMove()
@@ -143,7 +141,7 @@ public class LevelTests : LevelTest
         linked.FourMover(-1, 0, -1, 0);
         linked.FourMover(-1, 1, -1, 0);
         linked.container.linkFourMovers = true;
-        SceneManager_Reload(linked);
+        Play(linked);
         var movers = level.currentContainer.GetComponentsInChildren<FourMoveBox>();
         Click(-1, 0);
         Click(0, 0);
@@ -152,8 +150,6 @@ public class LevelTests : LevelTest
         Assert.Equal(1, LevelManager.moveCount);
         NoScriptErrors();
     }
-
-    void SceneManager_Reload(PuzzleBuilder p) => Play(p);
 
     [Fact]
     public void PushersShoveTheChainAndThePlayerAlongZ()
