@@ -92,9 +92,7 @@ namespace Example
             int index = level.containerList.IndexOf(level.currentContainer);
             var pieces = level.currentContainer.GetComponentsInChildren<BoxMover>()
                 .Select(b => b.name.ToLowerInvariant() + " " + Cell(b.transform));
-            var win = GameObject.Find("WinScreen");
-            string result = win == null ? "not solved"
-                : "solved, " + level.GetComponent<LevelManager>().hud.stars.Count(s => s.activeSelf) + " stars";
+            string result = level.hud.winScreen.activeSelf ? "solved, " + level.hud.stars.Count(s => s.activeSelf) + " stars" : "not solved";
             return $"puzzle {index + 1}/{level.containerList.Count}, moves {LevelManager.moveCount}, {string.Join(", ", pieces)}, {result}";
         }
     }

@@ -55,8 +55,6 @@ namespace UnityEngine
             return s_Methods[(type, name)] = m;
         }
 
-        internal static bool Declares(MonoBehaviour b, string name) => Find(b.GetType(), name) != null;
-
         internal static void Send(MonoBehaviour b, string name, object arg = null)
         {
             var m = Find(b.GetType(), name);
