@@ -45,11 +45,20 @@ namespace Example
                     output.WriteLine(Commands);
                     continue;
                 }
-                output.WriteLine(Status());
+                output.WriteLine(s_Notice ?? Status());
+                s_Notice = null;
             }
         }
 
-        static void Button(string name) => EngineHost.Click(GameObject.Find(name));
+        static string s_Notice;
+
+        /// <summary>Clicks a shown button; one that is not shown cannot be pressed, and the game stays as it is.</summary>
+        static void Button(string name)
+        {
+            var button = GameObject.Find(name);
+            if (button != null) EngineHost.Click(button);
+            else s_Notice = $"the {name} button is not shown";
+        }
 
         static bool Run(string[] words)
         {
@@ -74,7 +83,7 @@ namespace Example
                 default:
                     return false;
             }
-            EngineHost.Frames(frames);
+            if (s_Notice == null) EngineHost.Frames(frames);
             return true;
         }
 

@@ -9,8 +9,9 @@ public class StartTests : GameTest
     public void TypedCommandsSolveThePuzzleAndTheSaveKeepsItForTheNextStart()
     {
         var output = new StringWriter();
-        Example.Program.Play(new StringReader("click 0 -1\nclick 0 -1\nclick -1 -1\nclick 0 -1\nclick 0 -1\nclick 1 -1\nfly\n"), output);
+        Example.Program.Play(new StringReader("next\nclick 0 -1\nclick 0 -1\nclick -1 -1\nclick 0 -1\nclick 0 -1\nclick 1 -1\nfly\n"), output);
         var lines = output.ToString().TrimEnd().Split('\n');
+        Assert.Equal("the Next puzzle button is not shown", lines[1].TrimEnd());
         Assert.Equal("puzzle 1/2, moves 3, player (1,-1,-1), arrow box (0,0,-1), solved, 3 stars", lines[^2].TrimEnd());
         Assert.StartsWith("commands:", lines[^1]);
 
