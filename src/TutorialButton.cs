@@ -49,8 +49,8 @@ public class TutorialButton : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 		// Pressing the owner again only refreshes the text.
 		if (!tutorialPanel.activeSelf || gameObject != (tutorialPanel.GetComponent<SequenceStatPanel>().lastObj))
 		{
-			tutorialPanel.GetComponentInChildren<Button>().onClick.RemoveAllListeners();
-			tutorialPanel.GetComponentInChildren<Button>().onClick.AddListener(() => {StartCoroutine(OnLoadLevel());});
+			tutorialPanel.GetComponentInChildren<Button>(true).onClick.RemoveAllListeners();
+			tutorialPanel.GetComponentInChildren<Button>(true).onClick.AddListener(() => {StartCoroutine(OnLoadLevel());});
       pos += Vector3.up * 20f;
       // Raised 20 px, then kept 50 px inside the side edges and 100 px inside the top and bottom.
       pos = new Vector3(Mathf.Clamp(pos.x, 50, Screen.width - 50), Mathf.Clamp(pos.y, 100, Screen.height - 100));

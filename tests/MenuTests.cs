@@ -170,12 +170,25 @@ public class MenuTests : GameTest
         SaveLoad.LoadPlayerData();
         Assert.True(SaveLoad.playerData.firstTut && SaveLoad.playerData.mainTut && SaveLoad.playerData.resetTut);
 
+        var other = Example.Scenes.Make("Tutorial 3", scene.tutorialPanel.transform.parent).AddComponent<TutorialButton>();
+        other.tutorialPanel = scene.tutorialPanel;
+        other.levelToLoad = 6;
+        other.screenText = scene.tutorialButton.screenText;
+        other.screenTextSecondary = scene.tutorialButton.screenTextSecondary;
+        other.panelText = "Moving boxes";
+        other.gameObject.SetActive(true);
         EngineHost.PointerDown(scene.tutorialButton.gameObject, new Vector2(300, 300));
         Assert.True(scene.tutorialPanel.activeSelf);
         Assert.Equal("The HUD", scene.tutorialButton.screenText.text);
+        EngineHost.PointerUp(scene.tutorialButton.gameObject);
+        EngineHost.Seconds(1.3f);
+        Assert.False(scene.tutorialPanel.activeSelf);
+        EngineHost.PointerDown(other.gameObject, new Vector2(300, 300));
+        Assert.True(scene.tutorialPanel.activeSelf);
+        Assert.Equal("Moving boxes", other.screenText.text);
         EngineHost.Click(scene.tutorialPanel.GetComponentInChildren<Button>().gameObject);
         EngineHost.Seconds(1.1f);
-        Assert.Equal(6, ActiveScene);
+        Assert.Equal(7, ActiveScene);
 
         GameManager.LoadLevel(0);
         EngineHost.Frames(2);
