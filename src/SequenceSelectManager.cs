@@ -178,8 +178,8 @@ public class SequenceSelectManager : MonoBehaviour
         m_Sliders[8].progressSlider.maxValue = threeStarredRequirement;
 
         // Skips the animation when returning from a sequence of this dimension; OnLevelWasLoaded
-        // animates that case.
-        if (GameManager.instance.currentSequence.dimensions == m_Sequences[0].dimensions) {
+        // animates that case. A save reset still runs through.
+        if (!message.doReset && GameManager.instance.currentSequence.dimensions == m_Sequences[0].dimensions) {
             return;
         }
 

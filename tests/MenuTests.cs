@@ -131,23 +131,28 @@ public class MenuTests : GameTest
         EngineHost.PointerUp(slider.gameObject);
         Assert.False(scene.requirementText.transform.parent.gameObject.activeSelf);
 
-        scene.menu.ResetSaveData();
-        EngineHost.Seconds(5f);
-        Assert.True(buttons[0].activated);
-        Assert.All(buttons.Skip(1), b => Assert.False(b.activated));
-        Assert.False(GameManager.instance.unlockedDimensions[2]);
-        Assert.False(scene.bonus.activeSelf);
-
         EngineHost.PointerDown(buttons[0].gameObject, new Vector2(200, 200));
         var text = scene.statPanel.GetComponentsInChildren<Text>(true);
-        Assert.Equal("Completed: 0", text[0].text);
-        Assert.Equal("Stars: 0/15", text[1].text);
+        Assert.Equal("Completed: 5", text[0].text);
+        Assert.Equal("Stars: 15/15", text[1].text);
         Assert.True(scene.statPanel.gameObject.activeSelf);
         Assert.False(scene.statPanel.lockImage.activeSelf);
         EngineHost.Click(scene.statPanel.button.gameObject);
         EngineHost.Seconds(1.1f);
         Assert.Equal(3, ActiveScene);
         Assert.Equal(1, GameManager.instance.currentSequence.sequenceNumber);
+
+        // Back from the sequence, a reset clears the sliders and relocks what they unlocked.
+        SceneManager.LoadScene(Example.Scenes.MainMenu);
+        EngineHost.Seconds(5f);
+        buttons = scene.sequences.sequenceSelectButtons;
+        scene.menu.ResetSaveData();
+        EngineHost.Seconds(5f);
+        Assert.All(scene.sequences.sequenceProgressSliders, s => Assert.Equal(0, s.progressSlider.value));
+        Assert.True(buttons[0].activated);
+        Assert.All(buttons.Skip(1), b => Assert.False(b.activated));
+        Assert.False(GameManager.instance.unlockedDimensions[2]);
+        Assert.False(scene.bonus.activeSelf);
         NoScriptErrors();
     }
 
