@@ -133,6 +133,8 @@ public class LevelManager : MonoBehaviour
         EventManager.PostMessage(new SwitchContainersMessage());
         if (hud.puzzleSelect)
             hud.puzzleSelect.SetSelectedImage(next);
+        if (hud.tutorialPuzzleSelect)
+            hud.tutorialPuzzleSelect.SetSelectedPuzzle(next);
         StartTip();
     }
 

@@ -57,11 +57,22 @@ public class TutorialTests : LevelTest
 
     static void Player(PuzzleBuilder p) { p.Player(-1, -1, -1); p.Finish(1, 1, 1); }
 
+    /// <summary>The tutorial scenes' puzzle bar: one button a puzzle.</summary>
+    static TutorialPuzzlePanel TutorialPuzzleBar(Transform hud)
+    {
+        var panel = Scenes.Make("Tutorial puzzle bar", hud);
+        for (int i = 1; i <= 8; i++) Scenes.UIButton("Tutorial puzzle " + i, panel.transform);
+        var bar = hud.GetComponent<HUDUtility>().tutorialPuzzleSelect = panel.AddComponent<TutorialPuzzlePanel>();
+        panel.SetActive(true);
+        return bar;
+    }
+
     [Fact]
     public void MainTutorialRunsEachPuzzleToItsEndShowingItsTips()
     {
+        TutorialPuzzlePanel bar = null;
         PlayTutorial("MainTutorial",
-            (p, h) => { Player(p); p.root.AddComponent<Tutorial1Script>().puzzleNumber = 1; },
+            (p, h) => { Player(p); p.root.AddComponent<Tutorial1Script>().puzzleNumber = 1; bar = TutorialPuzzleBar(h); },
             (p, h) => { Player(p); p.Arrow(0, -1, -1, BoxMover.MoveDirection.Up, 0); p.root.AddComponent<Tutorial2Script>().puzzleNumber = 2; },
             (p, h) => { Player(p); p.Arrow(0, -1, -1, BoxMover.MoveDirection.Up, 0); p.root.AddComponent<Tutorial3Script>().puzzleNumber = 3; },
             (p, h) => { Player(p); p.Toggle(0, -1, -1, 0, true); p.root.AddComponent<Tutorial4Script>().puzzleNumber = 4; },
@@ -94,6 +105,7 @@ public class TutorialTests : LevelTest
         EngineHost.Seconds(3.3f); Click(1, 0); Click(1, 0); EngineHost.Seconds(4.2f);
         AssertTipShownAndDone(7, 7);
         Button("Next puzzle");
+        Assert.Equal(Enumerable.Range(0, 8).Select(i => i == 7 ? 1f : 0f), bar.buttons.Select(b => b.image.color.a));
         Assert.True(GameManager.instance.hasCompletedMainTut);
         EngineHost.Seconds(1.4f); Click(0, 0); Click(1, 0); EngineHost.Seconds(2f);
         AssertTipShownAndDone(8, 8);
