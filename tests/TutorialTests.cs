@@ -55,6 +55,8 @@ public class TutorialTests : LevelTest
         shown.Clear();
     }
 
+    void TipSays(string words) => Assert.Contains(words, level.hud.tipText.text);
+
     static void Player(PuzzleBuilder p) { p.Player(-1, -1, -1); p.Finish(1, 1, 1); }
 
     /// <summary>The tutorial scenes' puzzle bar: one button a puzzle.</summary>
@@ -87,13 +89,14 @@ public class TutorialTests : LevelTest
         EngineHost.Seconds(2.1f); Click(-1, -1); Click(0, -1); Press("Right");
         AssertTipShownAndDone(1, 1);
         Button("Next puzzle");
-        EngineHost.Seconds(1.3f); Click(0, -1); Click(0, -1); EngineHost.Seconds(1.3f);
+        EngineHost.Seconds(1.3f); TipSays("Click an arrow box"); Click(0, -1); Click(0, -1); TipSays("slid the way"); EngineHost.Seconds(1.3f);
         AssertTipShownAndDone(2, 2);
         Button("Next puzzle");
         EngineHost.Seconds(1.9f); Click(0, -1); Click(0, -1);
         AssertTipShownAndDone(3, 3);
         Button("Next puzzle");
-        EngineHost.Seconds(1.3f); Click(0, -1); EngineHost.Seconds(2f); Click(-1, -1); Click(0, -1);
+        EngineHost.Seconds(1.3f); TipSays("Click a toggle block"); Click(0, -1); TipSays("switched");
+        EngineHost.Seconds(2f); TipSays("Move the player"); Click(-1, -1); Click(0, -1);
         AssertTipShownAndDone(4, 4);
         Button("Next puzzle");
         EngineHost.Seconds(1.7f); Click(0, -1);
@@ -124,13 +127,6 @@ public class TutorialTests : LevelTest
         return go;
     }
 
-    void Turn()
-    {
-        EventManager.QueueEvent(new RotateContainerCommand(Vector3.up, 90f));
-        EventManager.AddToStack(new RotateContainerCommand(Vector3.up, -90f, InputManager.inverseMoveDuration));
-        EngineHost.Seconds(.7f);
-    }
-
     [Fact]
     public void HudTutorialAdvancesOnEachTurnAndSavesItsFlag()
     {
@@ -140,6 +136,8 @@ public class TutorialTests : LevelTest
         {
             Player(p);
             var hud = h.GetComponent<HUDUtility>();
+            hud.winScreen = Scenes.Make("Tutorial win screen", h);
+            hud.moveCountText.transform.parent.gameObject.SetActive(false);
             hud.puzzleSelect = PanelTests.PuzzleSelectPanel(h);
             script = p.root.AddComponent<HUDTutorial1Script>();
             script.puzzleNumber = 1;
@@ -154,12 +152,16 @@ public class TutorialTests : LevelTest
         Assert.True(SaveLoad.playerData.firstTut);
         Assert.EndsWith("Swipe to go on", tips.tips[0].messages[0]);
 
-        for (int i = 0; i < 14; i++) Turn();
+        for (int i = 0; i < 5; i++) Press("Right");
+        Assert.True(level.hud.moveCountText.transform.parent.gameObject.activeSelf);
+        TipSays("move counter");
+        for (int i = 5; i < 14; i++) Press("Right");
         Assert.Equal(tips.tips[0].messages, shown);
         Assert.True(script.resetButtons.activeSelf);
+        TipSays("reset buttons");
         Assert.True(script.launchResetTut.interactable);
         Assert.Equal(0, completed);
-        Turn();
+        Press("Right");
         Assert.Equal(1, completed);
         Assert.False(level.hud.tipPanel.activeSelf);
         NoScriptErrors();
@@ -188,9 +190,17 @@ public class TutorialTests : LevelTest
         Assert.Equal(5, shown.Count);
         Button("Reset"); EngineHost.Seconds(2.2f);
         Assert.Equal(8, shown.Count);
-        Button("Checkpoint"); EngineHost.Seconds(4.9f);
+        Assert.True(script.resetButtons[2].interactable);
+        TipSays("checkpoint button");
+        Button("Checkpoint");
+        TipSays("checkpoint is set");
+        EngineHost.Seconds(2.9f);
         Assert.Equal(11, shown.Count);
-        Button("Back to checkpoint"); EngineHost.Seconds(2.2f);
+        Assert.True(script.resetButtons[3].interactable);
+        TipSays("go back to the checkpoint");
+        EngineHost.Click(GameObject.Find("Back to checkpoint"));
+        TipSays("undone");
+        EngineHost.Seconds(2.2f);
         Assert.True(script.quitMenuPointer.activeSelf);
         SaveLoad.LoadPlayerData();
         Assert.True(SaveLoad.playerData.resetTut);
