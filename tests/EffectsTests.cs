@@ -7,20 +7,18 @@ using static Example.Scenes;
 
 public class EffectsTests : GameTest
 {
-    static T Add<T>(GameObject go) where T : Component => go.AddComponent<T>();
-
     [Fact]
     public void FadesFollowTheFadeMessageAndTheGlowCycles()
     {
         Boot();
         new GameObject("EventManager").AddComponent<EventManager>();
         var screen = Make("Black screen");
-        Add<Image>(screen).color = new Color(0, 0, 0, 1);
-        var fade = Add<Fade>(screen);
+        screen.AddComponent<Image>().color = new Color(0, 0, 0, 1);
+        var fade = screen.AddComponent<Fade>();
         var group = Make("Group");
-        Add<Image>(group);
-        Add<CanvasGroup>(group).alpha = 0;
-        var groupFade = Add<Fade>(group);
+        group.AddComponent<Image>();
+        group.AddComponent<CanvasGroup>().alpha = 0;
+        var groupFade = group.AddComponent<Fade>();
         groupFade.isUsingCanvasGroup = true;
         screen.SetActive(true);
         group.SetActive(true);
@@ -34,10 +32,10 @@ public class EffectsTests : GameTest
         Assert.Equal(1, group.GetComponent<CanvasGroup>().alpha);
 
         var glow = Make("Glow");
-        Add<Image>(glow).color = new Color(1, 1, 1, 0);
-        var glowFade = Add<Fade>(glow);
+        glow.AddComponent<Image>().color = new Color(1, 1, 1, 0);
+        var glowFade = glow.AddComponent<Fade>();
         glowFade.doRegisterForMessages = false;
-        var cycle = Add<CycleGlow>(glow);
+        var cycle = glow.AddComponent<CycleGlow>();
         glow.SetActive(true);
         cycle.StartCycle(.2f);
         EngineHost.Seconds(.3f);
@@ -58,7 +56,7 @@ public class EffectsTests : GameTest
         new GameObject("EventManager").AddComponent<EventManager>();
         var cam = Make("Camera", null, "MainCamera");
         cam.transform.position = new Vector3(0, 0, -10);
-        var shake = Add<CameraShake>(cam);
+        var shake = cam.AddComponent<CameraShake>();
         cam.SetActive(true);
 
         EventManager.PostMessage(new ShakeCameraMessage(.5f, .2f));
@@ -122,12 +120,12 @@ public class EffectsTests : GameTest
         var bullet = new GameObject("Bullet");
         bullet.transform.SetParent(prefabs.transform);
         var poolObject = Make("Pool", null, "ObjectPool");
-        var pool = Add<ObjectPool>(poolObject);
+        var pool = poolObject.AddComponent<ObjectPool>();
         pool.pooledObject = bullet;
         pool.poolSize = 2;
         poolObject.SetActive(true);
         var managerObject = Make("Pools");
-        Add<ObjectPoolManager>(managerObject);
+        managerObject.AddComponent<ObjectPoolManager>();
         managerObject.SetActive(true);
 
         var first = ObjectPoolManager.instance.GetNextObject(bullet, true);
@@ -149,7 +147,7 @@ public class EffectsTests : GameTest
         var ball = new GameObject("Ball");
         ball.transform.SetParent(prefabs.transform);
         var spawnerObject = Make("Spawner");
-        var spawner = Add<EasingTest.Spawner>(spawnerObject);
+        var spawner = spawnerObject.AddComponent<EasingTest.Spawner>();
         spawner.obj = ball;
         spawner.rate = .25f;
         spawner.e = EasingType.Quadratic;

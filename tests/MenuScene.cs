@@ -49,7 +49,8 @@ public class MenuScene
         return fade;
     }
 
-    static CycleGlow Glow(string name, Transform parent)
+    /// <summary>A glowing image: its Fade, and the CycleGlow that drives it.</summary>
+    public static CycleGlow Glow(string name, Transform parent)
     {
         var fade = Fading(name, parent, 1, false, false);
         var glow = fade.gameObject.AddComponent<CycleGlow>();

@@ -117,16 +117,6 @@ public class TutorialTests : LevelTest
         NoScriptErrors();
     }
 
-    static GameObject FadingImage(string name, Transform parent)
-    {
-        var go = Scenes.Make(name, parent);
-        go.AddComponent<Image>().color = new Color(1, 1, 1, 0);
-        go.AddComponent<Fade>().doRegisterForMessages = false;
-        go.AddComponent<CycleGlow>();
-        go.SetActive(true);
-        return go;
-    }
-
     [Fact]
     public void HudTutorialAdvancesOnEachTurnAndSavesItsFlag()
     {
@@ -142,7 +132,7 @@ public class TutorialTests : LevelTest
             script = p.root.AddComponent<HUDTutorial1Script>();
             script.puzzleNumber = 1;
             script.hud = hud;
-            script.HUDFadeComponents = Enumerable.Range(0, 10).Select(i => FadingImage("HUD part " + i, h).GetComponent<Fade>()).ToList();
+            script.HUDFadeComponents = Enumerable.Range(0, 10).Select(i => MenuScene.Glow("HUD part " + i, h).GetComponent<Fade>()).ToList();
             script.launchResetTut = Scenes.UIButton("Reset tutorial", h);
             script.launchResetTut.interactable = false;
             script.puzzleStats = Scenes.Make("Puzzle stats", h);
@@ -179,7 +169,7 @@ public class TutorialTests : LevelTest
             script = p.root.AddComponent<ResetButtonsTutorialScript>();
             script.puzzleNumber = 1;
             script.fourMoveBox = p.FourMover(1, 0, -1, 0);
-            script.resetButtonsGlow = Enumerable.Range(0, 6).Select(i => FadingImage("Glow " + i, h).GetComponent<CycleGlow>()).ToArray();
+            script.resetButtonsGlow = Enumerable.Range(0, 6).Select(i => MenuScene.Glow("Glow " + i, h)).ToArray();
             script.quitMenuPointer = Scenes.Make("Quit pointer", h);
             script.resetButtons = new[] { "Undo", "Reset", "Checkpoint", "Back to checkpoint" }.Select(n => GameObject.Find(n).GetComponent<Button>()).ToArray();
         });

@@ -17,20 +17,17 @@ namespace UnityEngine
         internal bool Live => enabled && !m_Destroyed && gameObject.activeInHierarchy;
     }
 
-    /// <summary>An oriented box from its transform, world scale included.</summary>
+    /// <summary>An oriented unit box from its transform, world scale included.</summary>
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
-
-        internal Vector3 WorldCenter => transform.TransformPoint(center);
+        internal Vector3 WorldCenter => transform.position;
         internal Vector3[] Axes
         {
             get { var r = transform.rotation; return new[] { r * Vector3.right, r * Vector3.up, r * Vector3.forward }; }
         }
         internal Vector3 HalfExtents
         {
-            get { var s = Vector3.Scale(size, transform.lossyScale) * 0.5f; return new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)); }
+            get { var s = transform.lossyScale * 0.5f; return new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)); }
         }
     }
 
