@@ -132,7 +132,7 @@ public class ArrowBoxMover : BoxMover
 		
 		Vector3 moveDir = m_MoveDirection;
 		//Cancel move operation if this block is moving, or parent container is moving
-		if(isMoving || m_Container.isRotating){
+		if(linkChannel == command.linkChannel && (isMoving || m_Container.isRotating)){
 			// A busy box discards the whole queued command instead of retrying it later.
 			ExtendedEvents.EventManager.PopBadCommand();
 			return;

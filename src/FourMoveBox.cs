@@ -90,9 +90,9 @@ public class FourMoveBox : BoxMover
 
     void TryMoveCommand(MoveFourDirectionCommand command)
     {
-        // Unlinked boxes react only to their own ID; linked boxes react to every command on their
-        // channel.
-        if (!m_Container.linkFourMovers && gameObject.GetInstanceID() != command.boxID)
+        // Unlinked boxes and undo replays react only to their own ID; linked boxes react to every
+        // move on their channel.
+        if ((!m_Container.linkFourMovers || command.duration != 0) && gameObject.GetInstanceID() != command.boxID)
         {
             return;
         }
@@ -159,6 +159,11 @@ public class FourMoveBox : BoxMover
         if (completedMoves == (completedMoves | (1 << (tempMove))))
         {
             Debug.Log("4 Mover: Move used already");
+            // An unlinked refused move takes its undo entry off the stack.
+            if (!m_Container.linkFourMovers)
+            {
+                EventManager.PopBadCommand();
+            }
             return;
         }
 
@@ -173,7 +178,7 @@ public class FourMoveBox : BoxMover
             }
             SoundManager.instance.PlaySingle(SoundManager.instance.moveBox, 1);
             // The record uses the undo duration so replaying it takes the undo branch above.
-            m_Container.AddLinkedFourMove(new MoveFourDirectionCommand(command.direction, GetInstanceID(), linkChannel, InputManager.inverseMoveDuration));
+            m_Container.AddLinkedFourMove(new MoveFourDirectionCommand(command.direction, gameObject.GetInstanceID(), linkChannel, InputManager.inverseMoveDuration));
             OnUseMove();
         }
         else
@@ -182,6 +187,10 @@ public class FourMoveBox : BoxMover
             if (m_Container.linkFourMovers)
             {
                 OnUseMove();
+            }
+            else
+            {
+                EventManager.PopBadCommand();
             }
         }
     }
@@ -215,6 +224,11 @@ public class FourMoveBox : BoxMover
 
     void OnUseMove(ResetFourMoverFace message = null)
     {
+        if (!ArrowFace)
+        {
+            return;
+        }
+
         FourMoverFaceChangeMap.FaceChangeInfo faceChange;
 
         if(linkChannel == 0)
@@ -262,10 +276,9 @@ public class FourMoveBox : BoxMover
         if (m_ArrowFace)
         {
             m_ArrowFace.SetActive(false);
+            m_ArrowFace.GetComponent<BoxRenderController>().OnDeselect();
         }
         
-        // Runs even when m_ArrowFace is null and then throws.
-        m_ArrowFace.GetComponent<BoxRenderController>().OnDeselect();
         GameObject tempFace = m_ArrowFace;
 
         if (m_ArrowFace && m_TempArrowFace)

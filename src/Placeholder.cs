@@ -82,6 +82,12 @@ public class PlaceHolder : MonoBehaviour
             return;
         }
 
+        // Only the box in the slot empties it.
+        if (other.gameObject != currentObject)
+        {
+            return;
+        }
+
         occupied = false;
 
         if (toggleBlockPlaceholder && currentObject && currentObject.GetComponentInChildren<BoxRenderController>())

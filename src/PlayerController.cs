@@ -69,9 +69,8 @@ public class PlayerController : BoxMover
             return;
         }
 
-        // Length 1 reaches only the neighbouring cell. The unrounded command direction is cast,
-        // not dir.
-        var hits = Physics.RaycastAll(m_Transform.position, command.direction, 1f);
+        // Length 1 reaches only the neighbouring cell, along the rounded direction.
+        var hits = Physics.RaycastAll(m_Transform.position, dir, 1f);
         foreach (var hit in hits)
         {
             var hitCollider = hit.collider;
@@ -215,6 +214,7 @@ public class PlayerController : BoxMover
                 EventManager.PostMessage(new SolvedPuzzleMessage());
                 EventManager.ClearCommandStack();
                 StartCoroutine(ShrinkPlayer());
+                StartCoroutine(MovePlayer(m_Transform.position + Vector3.forward, moveDuration));
                 hit.collider.GetComponent<BoxRenderController>().OnSelect();
                 return 1;
             }

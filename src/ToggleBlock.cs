@@ -174,13 +174,13 @@ public class ToggleBlock : BoxMover
         int completedCycles = 0;
 
         while (completedCycles < cycles){
-            while (t < cycleDuration){
-                if (t < .5f * cycleDuration){
-                    m_BoxMaterial.SetColor("_EmissionColor",Color.Lerp(startColor, target, t));
+            while (t < 1f){
+                if (t < .5f){
+                    m_BoxMaterial.SetColor("_EmissionColor",Color.Lerp(startColor, target, t * 2f));
                     t+=rate * Time.deltaTime;
                     
                 } else {
-                    m_BoxMaterial.SetColor("_EmissionColor",Color.Lerp(target, startColor, t));
+                    m_BoxMaterial.SetColor("_EmissionColor",Color.Lerp(target, startColor, (t - .5f) * 2f));
                     t += rate * Time.deltaTime;
                 }
                 yield return null;

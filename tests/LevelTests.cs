@@ -117,6 +117,7 @@ public class LevelTests : LevelTest
         p.Player(-1, -1, -1);
         p.Finish(1, 1, 1);
         var box = p.FourMover(0, 0, -1, 0);
+        p.Blocker(0, 1, -1);
         Play(p);
         box = Current("Four-direction box");
         var faces = GameManager.instance.fourMoverUVConfig.faces;
@@ -134,20 +135,31 @@ public class LevelTests : LevelTest
         Assert.Equal(new Vector3(0, 0, -1), Cell(box));
         Assert.Equal(2, LevelManager.moveCount);
         Assert.Same(faces[3], box.transform.GetChild(0).GetComponent<MeshFilter>().sharedMesh);
+        Assert.Equal(2, Stack);
+        Click(0, 0);
+        Click(0, 1);
+        Assert.Equal(2, Stack);
+        Button("Undo");
+        Assert.Equal(new Vector3(1, 0, -1), Cell(box));
 
         var linked = Puzzle();
         linked.Player(-1, -1, -1);
         linked.Finish(1, 1, 1);
-        linked.FourMover(-1, 0, -1, 0);
-        linked.FourMover(-1, 1, -1, 0);
+        linked.FourMover(0, 0, -1, 0);
+        linked.FourMover(0, 1, -1, 0).GetComponent<FourMoveBox>().ArrowFace = null;
         linked.container.linkFourMovers = true;
         Play(linked);
         var movers = level.currentContainer.GetComponentsInChildren<FourMoveBox>();
-        Click(-1, 0);
         Click(0, 0);
+        Click(1, 0);
+        Assert.Equal(new Vector3(1, 0, -1), Cell(movers[0].gameObject));
+        Assert.Equal(new Vector3(1, 1, -1), Cell(movers[1].gameObject));
+        Assert.Equal(1, LevelManager.moveCount);
+        Button("Undo");
         Assert.Equal(new Vector3(0, 0, -1), Cell(movers[0].gameObject));
         Assert.Equal(new Vector3(0, 1, -1), Cell(movers[1].gameObject));
-        Assert.Equal(1, LevelManager.moveCount);
+        Assert.Equal(0, Stack);
+        Press("Right");
         NoScriptErrors();
     }
 

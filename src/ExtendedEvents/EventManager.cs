@@ -143,13 +143,13 @@ namespace ExtendedEvents
                     {
                         try
                         {
-                            // Exceptions thrown by listeners are swallowed so one bad handler
+                            // Exceptions thrown by listeners are logged so one bad handler
                             // cannot stop the queue.
                             instance.typeLookup[tempMessage.GetType()].Invoke(tempMessage);
                         }
                         catch(Exception e)
                         {
-
+                            Debug.LogException(e);
                         }
                       
                     }
@@ -218,6 +218,20 @@ namespace ExtendedEvents
                 {
                     instance.m_CommandStack.Pop();
                     yield return instance.StartCoroutine(ExecuteLinkedMoves(tempCommand.numberOfMoves));
+                    PostMessage(new InputControlAllowedMessage(true));
+                    instance.isStackClearing = false;
+                    yield break;
+                }
+            }
+
+            if (instance.m_CommandStack.Peek() as MoveLinkedFourInstruction != null)
+            {
+                //There is a four-direction move to be followed by the linked four-direction moves
+                MoveLinkedFourInstruction tempCommand = (MoveLinkedFourInstruction)instance.m_CommandStack.Peek();
+                if (tempCommand.numberOfMoves > 0)
+                {
+                    instance.m_CommandStack.Pop();
+                    yield return instance.StartCoroutine(ExecuteLinkedFourMoves(tempCommand.numberOfMoves));
                     PostMessage(new InputControlAllowedMessage(true));
                     instance.isStackClearing = false;
                     yield break;
