@@ -11,6 +11,7 @@ public class CycleGlow : MonoBehaviour {
 	public bool flashOnAwake = false;
 	public bool doCycle = false;
 	public float fadeDuration = 0.3f;
+	private int m_CycleCount = 0;
 
 	void Awake(){
 		m_Fade = GetComponent<Fade> ();
@@ -28,9 +29,10 @@ public class CycleGlow : MonoBehaviour {
 		if(duration < 0){
 			duration = fadeDuration;
 		}
-		// Clearing doCycle stops the loop only after the current fade-out, fade-in and pauses
-		// finish.
-		while(doCycle){
+		int cycle = ++m_CycleCount;
+		// Clearing doCycle, or a newer loop, stops the loop only after the current fade-out,
+		// fade-in and pauses finish.
+		while(doCycle && cycle == m_CycleCount){
 			yield return StartCoroutine (m_Fade.FadeOut (duration));
 			yield return new WaitForSeconds(0.3f);
 			yield return StartCoroutine (m_Fade.FadeIn (duration));
@@ -49,8 +51,7 @@ public class CycleGlow : MonoBehaviour {
 		if(duration < 0){
 			duration = fadeDuration;
 		}
-		// Each call starts a new loop, so calling it while a cycle is already running makes two
-		// loops run at once.
+		// Each call starts a new loop, which ends the one already running after its current pass.
 		doCycle = true;
 		StartCoroutine (CycleFade (duration));
 	}

@@ -80,7 +80,7 @@ public class Fade : MonoBehaviour {
     
     while (t < 1)
     {
-      blackScreen.color = new Color(startColor.r, startColor.g, startColor.b, Easing.InterpolateFloat(startColor.a, 1, t, fadeType, fadeInFunction));
+      blackScreen.color = new Color(startColor.r, startColor.g, startColor.b, Easing.InterpolateFloat(startColor.a, 1, t, fadeType, fadeOutFunction));
       t += rate * Time.deltaTime;
       yield return null;
     }
@@ -105,7 +105,7 @@ public class Fade : MonoBehaviour {
 
     while (t < 1)
     {
-      canvasGroup.alpha = Easing.InterpolateFloat(startAlpha, 0, t, fadeType, fadeInFunction);
+      canvasGroup.alpha = Easing.InterpolateFloat(startAlpha, 0, t, fadeType, fadeOutFunction);
       t += rate * Time.deltaTime;
       yield return null;
     }

@@ -43,8 +43,9 @@ public class MenuManager : MonoBehaviour
                     | Convert.ToUInt16(credits.activeSelf) << 6; //bool to binary conversion :O
             
             BackUpMenu(activePanels); // check to see what menu was open
-            // The first press has no earlier state, so the blur is not reset.
-            if (!firstPress)
+            // The first press has no earlier state, and a press that opens the quit panel keeps its
+            // blur, so neither resets it.
+            if (!firstPress && activePanels != 0)
             {
                 SetDepthEffect(prevPanels); // disable the blur
             }

@@ -56,6 +56,9 @@ public class OnMenuOpenEffect : MonoBehaviour
 
     public void BlurIn(float duration)
     {
+        // A blur-out still running or waiting to deactivate would undo this blur.
+        CancelInvoke("Deactivate");
+        StopAllCoroutines();
         m_Effect.enabled = true;
         StartCoroutine(AddBlur(duration));
     }

@@ -45,13 +45,13 @@ public static class SaveLoad
 
         if (!File.Exists(path))
         {
-            FileStream file = File.Create(path);
+            using FileStream file = File.Create(path);
             formatter.Serialize(file, puzzleInfo as List<PuzzleInfo>);
             file.Close();
         }
         else
         {
-            FileStream file = File.Open(path, FileMode.Truncate);
+            using FileStream file = File.Open(path, FileMode.Truncate);
             formatter.Serialize(file, puzzleInfo as List<PuzzleInfo>);
             file.Close();
         }
@@ -60,7 +60,7 @@ public static class SaveLoad
         if (!File.Exists(playerPath))
         {
             Debug.Log("No Player data");
-            FileStream file = File.Create(playerPath);
+            using FileStream file = File.Create(playerPath);
             formatter.Serialize(file, playerData as PlayerData);
             file.Close();
         }
@@ -68,7 +68,7 @@ public static class SaveLoad
         {
             if (savePlayerData)
             {
-                FileStream file = File.Open(playerPath, FileMode.Truncate);
+                using FileStream file = File.Open(playerPath, FileMode.Truncate);
                 formatter.Serialize(file, playerData as PlayerData);
                 file.Close();
             }
@@ -84,8 +84,16 @@ public static class SaveLoad
 
         if (File.Exists(path))
         {
-            FileStream file = File.Open(path, FileMode.Open);
-            puzzleInfo = (List<PuzzleInfo>)formatter.Deserialize(file);
+            using FileStream file = File.Open(path, FileMode.Open);
+            try
+            {
+                puzzleInfo = (List<PuzzleInfo>)formatter.Deserialize(file);
+            }
+            catch (System.Runtime.Serialization.SerializationException)
+            {
+                // A corrupt or truncated file counts as none.
+                return false;
+            }
             file.Close();
             return true;
         }
@@ -99,8 +107,16 @@ public static class SaveLoad
 
         if (File.Exists(path))
         {
-            FileStream file = File.Open(path, FileMode.Open);
-            playerData = (PlayerData)formatter.Deserialize(file);
+            using FileStream file = File.Open(path, FileMode.Open);
+            try
+            {
+                playerData = (PlayerData)formatter.Deserialize(file);
+            }
+            catch (System.Runtime.Serialization.SerializationException)
+            {
+                // A corrupt or truncated file counts as none.
+                return false;
+            }
             file.Close();
             Debug.Log(playerData.sfxVolume);
             return true;

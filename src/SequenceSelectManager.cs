@@ -122,7 +122,6 @@ public class SequenceSelectManager : MonoBehaviour
             if ((sequenceSevenButton = ButtonSevenImage.GetComponent<SequenceSelectButton_Final>()))
             {
                 sequenceSevenButton.sequenceToLoad.AssignPuzzleData(sequenceSevenButton.sequenceConfig);
-                m_Sequences.Add(sequenceSevenButton.sequenceToLoad);
                 // The bonus sequence is assumed to hold at least 5 puzzles; only the first 5 join
                 // the save list.
                 for (int i = 0; i < 5; i++)
@@ -141,7 +140,7 @@ public class SequenceSelectManager : MonoBehaviour
         }
 
         // Runs after seeding too, so the bonus sequence is always wired to its saved entries
-        // through the fixed offset 90.
+        // through the fixed offset 90, and joins the list once.
         SequenceSelectButton_Final sequenceSevenButton_;
         if ((sequenceSevenButton_ = ButtonSevenImage.GetComponent<SequenceSelectButton_Final>()))
         {
@@ -358,7 +357,7 @@ public class SequenceSelectManager : MonoBehaviour
             return;
         }
 
-        UpdateProgressSlidersAnimated();
+        StartCoroutine(UpdateProgressSlidersAnimated());
         UpdateButtonActivation();
     }
 

@@ -78,13 +78,10 @@ public class SoundManager : MonoBehaviour {
             efxSecSource.volume = efxSource.volume;
             efxSecSource.pitch = pitch;
             efxSecSource.Play();
-            // Pitch is reset right after Play so later calls start from 1.
-            efxSecSource.pitch = 1f;
         } else {
             efxSource.clip = clip;
             efxSource.pitch = pitch;
             efxSource.Play();
-            efxSource.pitch = 1f;
         }
     }
 

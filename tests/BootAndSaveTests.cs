@@ -9,6 +9,8 @@ public class BootAndSaveTests : GameTest
     [Fact]
     public void FirstStartCreatesTheSaveAndAReloadedManagerDestroysItself()
     {
+        // A save file cut short counts as none.
+        File.WriteAllBytes(Path.Combine(saveDir, "puzzler.tss"), new byte[] { 0, 1, 0, 0 });
         Boot();
         EngineHost.Frames(2);
 

@@ -114,10 +114,16 @@ public class MenuTests : GameTest
     {
         Boot();
         GameManager.instance.unlockedDimensions[1] = true;
-        CompleteDimensionThree(3);
+        CompleteDimensionThree(1);
         SceneManager.LoadScene(Example.Scenes.MainMenu);
         EngineHost.Frames(2);
         var buttons = scene.sequences.sequenceSelectButtons;
+        EngineHost.Seconds(5f);
+        Assert.False(buttons[2].activated);
+        // Shown again after more stars were won, the sliders fill anew.
+        scene.sequences.gameObject.SetActive(false);
+        CompleteDimensionThree(3);
+        scene.sequences.gameObject.SetActive(true);
         EngineHost.Seconds(5f);
         Assert.All(buttons, b => Assert.True(b.activated));
         Assert.True(GameManager.instance.unlockedDimensions[2]);

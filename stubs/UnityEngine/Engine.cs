@@ -300,6 +300,7 @@ namespace UnityEngine
                                           && Time.time >= co.m_ResumeTime - 1e-5f && (co.m_WaitFor == null || co.m_WaitFor.m_Done);
 
         internal static void AddInvoke(MonoBehaviour owner, string method, float delay) => s_Invokes.Add((owner, method, Time.time + delay, Time.frameCount));
+        internal static void CancelInvoke(MonoBehaviour owner, string method) => s_Invokes.RemoveAll(i => i.owner == owner && i.method == method);
 
         static void RunRoutinesAndInvokes()
         {
