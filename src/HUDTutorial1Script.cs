@@ -17,8 +17,8 @@ public class HUDTutorial1Script : TipScript
 	public GameObject puzzleStats, resetButtons;
 	protected override void Awake()
 	{
-		base.Awake();
 		puzzleNumber = 1;
+		base.Awake();
 		GameManager.instance.hasCompletedFirstTut = true;
 		// Rebuilds the saved data with the second flag set to true and every other field copied
 		// from the current data, so progress on the other tutorials and the volume settings

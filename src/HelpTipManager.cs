@@ -65,7 +65,7 @@ public class HelpTipManager : MonoBehaviour
 
                 string num = text[startIndex].Substring(firstIndex, lastIndex - firstIndex);
 
-                level = (float)Convert.ToDecimal(num);
+                level = (float)Convert.ToDecimal(num, System.Globalization.CultureInfo.InvariantCulture);
             }
             else if (text[startIndex].Trim().StartsWith("\"Puzzle\""))
             {

@@ -26,8 +26,8 @@ public class ResetButtonsTutorialScript : TipScript {
 	
 	protected override void Awake()
 	{
-		base.Awake();
 		puzzleNumber = 1;
+		base.Awake();
 	}
 
 	void Start()

@@ -10,8 +10,8 @@ public class Tutorial1Script : TipScript
 	public float tipZeroWaitTime = 2f;
 	protected override void Awake()
 	{
-		base.Awake();
 		puzzleNumber = 1;
+		base.Awake();
 	}
 
 	void OnEnable ()

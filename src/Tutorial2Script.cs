@@ -12,8 +12,8 @@ public class Tutorial2Script : TipScript
 
   protected override void Awake()
   {
-    base.Awake();
     puzzleNumber = 2;
+    base.Awake();
   }
 
   void OnEnable()

@@ -74,8 +74,8 @@ public class TutorialTests : LevelTest
     {
         TutorialPuzzlePanel bar = null;
         PlayTutorial("MainTutorial",
-            (p, h) => { Player(p); p.root.AddComponent<Tutorial1Script>().puzzleNumber = 1; bar = TutorialPuzzleBar(h); },
-            (p, h) => { Player(p); p.Arrow(0, -1, -1, BoxMover.MoveDirection.Up, 0); p.root.AddComponent<Tutorial2Script>().puzzleNumber = 2; },
+            (p, h) => { Player(p); p.root.AddComponent<Tutorial1Script>(); bar = TutorialPuzzleBar(h); },
+            (p, h) => { Player(p); p.Arrow(0, -1, -1, BoxMover.MoveDirection.Up, 0); p.root.AddComponent<Tutorial2Script>(); },
             (p, h) => { Player(p); p.Arrow(0, -1, -1, BoxMover.MoveDirection.Up, 0); p.root.AddComponent<Tutorial3Script>().puzzleNumber = 3; },
             (p, h) => { Player(p); p.Toggle(0, -1, -1, 0, true); p.root.AddComponent<Tutorial4Script>().puzzleNumber = 4; },
             (p, h) => { Player(p); p.Toggle(0, -1, -1, 0, true); p.root.AddComponent<Tutorial5Script>().puzzleNumber = 5; },
@@ -118,6 +118,22 @@ public class TutorialTests : LevelTest
     }
 
     [Fact]
+    public void TipLevelsReadTheSameWhereTheDecimalSeparatorIsAComma()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            var manager = Scenes.Make("TipManager");
+            var tipManager = manager.AddComponent<HelpTipManager>();
+            tipManager.helpText = new TextAsset(TipFile("HUDTutorialKeyboard.txt").text.Replace("\"Level\": 1,", "\"Level\": 1.5,"));
+            manager.SetActive(true);
+            Assert.Equal(1.5f, tipManager.tips[0].level);
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+    }
+
+    [Fact]
     public void HudTutorialAdvancesOnEachTurnAndSavesItsFlag()
     {
         Input.touchSupported = true;
@@ -130,7 +146,6 @@ public class TutorialTests : LevelTest
             hud.moveCountText.transform.parent.gameObject.SetActive(false);
             hud.puzzleSelect = PanelTests.PuzzleSelectPanel(h);
             script = p.root.AddComponent<HUDTutorial1Script>();
-            script.puzzleNumber = 1;
             script.hud = hud;
             script.HUDFadeComponents = Enumerable.Range(0, 10).Select(i => MenuScene.Glow("HUD part " + i, h).GetComponent<Fade>()).ToList();
             script.launchResetTut = Scenes.UIButton("Reset tutorial", h);
@@ -167,7 +182,6 @@ public class TutorialTests : LevelTest
             p.Arrow(0, -1, -1, BoxMover.MoveDirection.Up, 0);
             p.Toggle(1, 1, -1, 0, true);
             script = p.root.AddComponent<ResetButtonsTutorialScript>();
-            script.puzzleNumber = 1;
             script.fourMoveBox = p.FourMover(1, 0, -1, 0);
             script.resetButtonsGlow = Enumerable.Range(0, 6).Select(i => MenuScene.Glow("Glow " + i, h)).ToArray();
             script.quitMenuPointer = Scenes.Make("Quit pointer", h);
