@@ -62,7 +62,7 @@ public class ArrowBoxMover : BoxMover
 	//Instantiate our arrow copies for animations
 	void InitArrowFaces()
 	{
-		m_ArrowFace = Instantiate(kArrowFace) as GameObject;
+		m_ArrowFace = Instantiate(kArrowFace);
 		m_ArrowFace.transform.SetParent(m_Transform);
 		// Sits just past the box's half-size of 0.5 on the back side, so the face does not z-fight
 		// with the box surface.
@@ -73,7 +73,7 @@ public class ArrowBoxMover : BoxMover
 			
 		// A second copy is kept hidden and shown only while the container rotates, so the face can
 		// animate without moving the visible one.
-		m_TempArrowFace = Instantiate(kArrowFace) as GameObject;
+		m_TempArrowFace = Instantiate(kArrowFace);
 		m_TempArrowFace.transform.SetParent(m_Transform);
 		m_TempArrowFace.transform.localPosition = Vector3.back * 0.501f;
 		m_TempArrowComponent = m_TempArrowFace.GetComponent<ArrowFace>();

@@ -83,7 +83,7 @@ public class ContainerController : MonoBehaviour {
 				for (int k = 0; k < initNum; k++) {
 					GameObject tempHolder = Instantiate(placeHolder,
 						new Vector3 (i, j, k) - offset + m_Transform.position, 
-						Quaternion.identity) as GameObject;
+						Quaternion.identity);
 					tempHolder.transform.SetParent(m_Transform);
 					placeHolders.Add(tempHolder);
 				}
@@ -131,7 +131,7 @@ public class ContainerController : MonoBehaviour {
         {
             if (t.GetComponent<PlaceHolder>().occupied)
             {
-                occupancyBits = occupancyBits | (1 << ((int)t.linkChannel % 32));
+                occupancyBits = occupancyBits | (1 << (t.linkChannel % 32));
             }
         }
 

@@ -204,7 +204,7 @@ public class FourMoveBox : BoxMover
         }
 
         // 0.501 puts the face just in front of the box's front surface so it is not hidden by it.
-        m_ArrowFace = Instantiate(ArrowFace, m_Transform.position + Vector3.back * .501f, Quaternion.identity) as GameObject;
+        m_ArrowFace = Instantiate(ArrowFace, m_Transform.position + Vector3.back * .501f, Quaternion.identity);
         m_ArrowFace.transform.SetParent(m_Transform);
 
         FourMoverFaceChangeMap.FaceChangeInfo faceChange = GameManager.instance.faceChangeMap.GetFaceChangeDirections(completedMoves);
@@ -215,7 +215,7 @@ public class FourMoveBox : BoxMover
 
         // A second, hidden face is set up to be shown posed for the rotated container;
         // ReassignArrowFaces swaps the two.
-        m_TempArrowFace = Instantiate(ArrowFace, m_Transform.position + Vector3.back * .501f, Quaternion.identity) as GameObject;
+        m_TempArrowFace = Instantiate(ArrowFace, m_Transform.position + Vector3.back * .501f, Quaternion.identity);
         m_TempArrowFace.transform.SetParent(m_Transform);
         m_TempArrowFace.GetComponent<MeshFilter>().sharedMesh = faceChange.faceMesh;
         m_TempArrowFace.transform.Rotate(Vector3.back, faceChange.angleToRotate);
@@ -263,7 +263,7 @@ public class FourMoveBox : BoxMover
         faceTransform.position = m_Transform.position + 
                                     Quaternion.AngleAxis(-message.angle, message.rotationAxis) * Vector3.back * .501f;
 
-        faceTransform.transform.rotation = Quaternion.AngleAxis(-message.angle, message.rotationAxis);
+        faceTransform.rotation = Quaternion.AngleAxis(-message.angle, message.rotationAxis);
 
         FourMoverFaceChangeMap.FaceChangeInfo faceChange = GameManager.instance.faceChangeMap.GetFaceChangeDirections(completedMoves);
         m_TempArrowFace.transform.Rotate(Vector3.back, faceChange.angleToRotate);
@@ -318,7 +318,7 @@ public class FourMoveBox : BoxMover
         {
             faceTransform.position = m_Transform.position +
                                         Quaternion.AngleAxis(message.angle, message.rotationAxis) * Vector3.back * .501f;
-            faceTransform.transform.rotation = Quaternion.AngleAxis(message.angle, message.rotationAxis);
+            faceTransform.rotation = Quaternion.AngleAxis(message.angle, message.rotationAxis);
         }
 
         FourMoverFaceChangeMap.FaceChangeInfo faceChange = GameManager.instance.faceChangeMap.GetFaceChangeDirections(completedMoves);

@@ -257,13 +257,13 @@ public class InputManager : MonoBehaviour
                 else if (inFocusObject.CompareTag("FourMover"))
                 {
                     EventManager.QueueEvent(new MoveFourDirectionCommand(diff,
-                        inFocusObject.gameObject.GetInstanceID(),
+                        inFocusObject.GetInstanceID(),
                         inFocusObject.GetComponent<FourMoveBox>().linkChannel));
 
                     // Linked four-movers get no undo entry here.
                     if (!m_LevelManager.currentContainer.GetComponent<ContainerController>().linkFourMovers)
                         EventManager.AddToStack(new MoveFourDirectionCommand(diff,
-                            inFocusObject.gameObject.GetInstanceID(), -1, inverseMoveDuration));
+                            inFocusObject.GetInstanceID(), -1, inverseMoveDuration));
 
                     DeselectObject();
                 }

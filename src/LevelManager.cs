@@ -27,7 +27,7 @@ public class LevelManager : MonoBehaviour
         {
             containerList = new List<GameObject>();
             foreach (PuzzleData data in sequence.puzzleData)
-                containerList.Add(Instantiate(data.puzzle) as GameObject);
+                containerList.Add(Instantiate(data.puzzle));
         }
 
         for (int i = 0; i < containerList.Count; i++)

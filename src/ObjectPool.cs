@@ -15,7 +15,7 @@ public class ObjectPool : MonoBehaviour
     {
         for (int i = 0; i < poolSize; i++)
         {
-            GameObject copy = Instantiate(pooledObject) as GameObject;
+            GameObject copy = Instantiate(pooledObject);
             copy.SetActive(false);
             copy.transform.SetParent(transform);
             m_Pool.Add(copy);

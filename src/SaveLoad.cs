@@ -46,13 +46,13 @@ public static class SaveLoad
         if (!File.Exists(path))
         {
             using FileStream file = File.Create(path);
-            formatter.Serialize(file, puzzleInfo as List<PuzzleInfo>);
+            formatter.Serialize(file, puzzleInfo);
             file.Close();
         }
         else
         {
             using FileStream file = File.Open(path, FileMode.Truncate);
-            formatter.Serialize(file, puzzleInfo as List<PuzzleInfo>);
+            formatter.Serialize(file, puzzleInfo);
             file.Close();
         }
 
@@ -61,7 +61,7 @@ public static class SaveLoad
         {
             Debug.Log("No Player data");
             using FileStream file = File.Create(playerPath);
-            formatter.Serialize(file, playerData as PlayerData);
+            formatter.Serialize(file, playerData);
             file.Close();
         }
         else
@@ -69,7 +69,7 @@ public static class SaveLoad
             if (savePlayerData)
             {
                 using FileStream file = File.Open(playerPath, FileMode.Truncate);
-                formatter.Serialize(file, playerData as PlayerData);
+                formatter.Serialize(file, playerData);
                 file.Close();
             }
         }

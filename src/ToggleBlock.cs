@@ -53,8 +53,8 @@ public class ToggleBlock : BoxMover
 	}
 
     void RegisterListeners() {
-        ExtendedEvents.EventManager.RegisterListener<ExtendedEvents.ToggleBlockCommand>((ToggleActive));
-        ExtendedEvents.EventManager.RegisterListener<ExtendedEvents.ResetFourMoverFace>((ResetBox));
+        ExtendedEvents.EventManager.RegisterListener<ExtendedEvents.ToggleBlockCommand>(ToggleActive);
+        ExtendedEvents.EventManager.RegisterListener<ExtendedEvents.ResetFourMoverFace>(ResetBox);
     }
 
     void Start(){

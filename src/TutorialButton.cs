@@ -43,7 +43,7 @@ public class TutorialButton : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 		screenText.text = panelText;
 		screenTextSecondary.text = panelTextSecondary;
 
-		Vector3 pos = (Vector3)eventData.position;
+		Vector3 pos = eventData.position;
 
 		// Rebinding and moving happen only when the panel is hidden or owned by another button.
 		// Pressing the owner again only refreshes the text.

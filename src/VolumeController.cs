@@ -12,7 +12,7 @@ public class VolumeController : MonoBehaviour
     void Awake()
     {
 
-        m_Slider = GetComponent(typeof(Slider)) as Slider;
+        m_Slider = GetComponent<Slider>();
         if (!SaveLoad.playerData.firstLoad)
         {
 

@@ -8,7 +8,7 @@ public class WinScreen : MonoBehaviour {
 
 	// Use this for initialization
 	void Awake () {
-        m_levelManager = GameObject.Find("LevelManager").GetComponent(typeof(LevelManager)) as LevelManager;
+        m_levelManager = GameObject.Find("LevelManager").GetComponent<LevelManager>();
 	}
 
     //See if last container of the list

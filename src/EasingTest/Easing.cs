@@ -183,7 +183,7 @@ namespace EasingTest{
 			Vector3 end = new Vector3(1f,1f,0f);
 			float t = 0.0f;
 			while (t <= 1.0f){
-				GameObject tempObj = Instantiate(obj, Easing.InterpolateVector(temp, end, t, e, vectorEaseFunc), Quaternion.identity) as GameObject;
+				GameObject tempObj = Instantiate(obj, Easing.InterpolateVector(temp, end, t, e, vectorEaseFunc), Quaternion.identity);
 				ballList.Add (tempObj);
 				t += rate;
 				yield return null;
@@ -198,7 +198,7 @@ namespace EasingTest{
 		}
 
 		IEnumerator MovePlayer(float duration){
-			GameObject temp = Instantiate(obj, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject temp = Instantiate(obj, Vector3.zero, Quaternion.identity);
 			Vector3 tempPos = temp.transform.position;
 			float t = 0f;
 			float rate = 1.0f/duration;

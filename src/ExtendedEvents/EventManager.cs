@@ -208,7 +208,7 @@ namespace ExtendedEvents
 
             // An instruction marker on top says how many following entries belong to one player
             // move and must be undone together.
-            if (instance.m_CommandStack.Peek() as MoveLinkedInstruction != null)
+            if (instance.m_CommandStack.Peek() is MoveLinkedInstruction)
             {
                 //There is a move to be followed by the linked move on the next command
                 MoveLinkedInstruction tempCommand = (MoveLinkedInstruction)instance.m_CommandStack.Peek();
@@ -224,7 +224,7 @@ namespace ExtendedEvents
                 }
             }
 
-            if (instance.m_CommandStack.Peek() as MoveLinkedFourInstruction != null)
+            if (instance.m_CommandStack.Peek() is MoveLinkedFourInstruction)
             {
                 //There is a four-direction move to be followed by the linked four-direction moves
                 MoveLinkedFourInstruction tempCommand = (MoveLinkedFourInstruction)instance.m_CommandStack.Peek();
@@ -238,7 +238,7 @@ namespace ExtendedEvents
                 }
             }
 
-            if (instance.m_CommandStack.Peek() as PushBackInstruction != null)
+            if (instance.m_CommandStack.Peek() is PushBackInstruction)
             {
                 //There is a move to be followed by the linked pushback movement
                 PushBackInstruction tempCommand = (PushBackInstruction)instance.m_CommandStack.Peek();
@@ -252,7 +252,7 @@ namespace ExtendedEvents
                 }
             }
 
-            if (instance.m_CommandStack.Peek() as LinkedPushBackInstruction != null)
+            if (instance.m_CommandStack.Peek() is LinkedPushBackInstruction)
             {
                 //There is a move to be followed by the linked pushback movement
                 LinkedPushBackInstruction tempCommand = (LinkedPushBackInstruction)instance.m_CommandStack.Peek();
@@ -292,7 +292,7 @@ namespace ExtendedEvents
             {
                 // Stops early if the next entry is not a SingleMoveCommand, leaving the rest on
                 // the stack; Peek throws if the stack runs out.
-                if (instance.m_CommandStack.Peek() as SingleMoveCommand == null)
+                if (!(instance.m_CommandStack.Peek() is SingleMoveCommand))
                 {
                     Debug.Log("Error in execute push back: no more single moves");
                     yield break;
@@ -315,7 +315,7 @@ namespace ExtendedEvents
         {
             while (numberOfMoves > 0)
             {
-                if (instance.m_CommandStack.Peek() as SingleMoveCommand == null)
+                if (!(instance.m_CommandStack.Peek() is SingleMoveCommand))
                 {
                     Debug.Log("Error in execute push back: no more single moves");
                     yield break;
@@ -339,7 +339,7 @@ namespace ExtendedEvents
         {
             while (numberOfMoves > 0)
             {
-                if (instance.m_CommandStack.Peek() as MoveFourDirectionCommand == null)
+                if (!(instance.m_CommandStack.Peek() is MoveFourDirectionCommand))
                 {
                     Debug.Log("Error in execute push back: no more four moves");
                     yield break;
@@ -359,7 +359,7 @@ namespace ExtendedEvents
         {
             while (numberOfMoves > 0)
             {
-                if (instance.m_CommandStack.Peek() as SingleMoveCommand == null)
+                if (!(instance.m_CommandStack.Peek() is SingleMoveCommand))
                 {
                     Debug.Log("Error in execute push back: no more single moves");
                     yield break;
@@ -394,26 +394,26 @@ namespace ExtendedEvents
             {
                 // Marker entries are popped together with the entry beneath them in the same loop
                 // pass.
-                if (instance.m_CommandStack.Peek() as MoveLinkedInstruction != null || 
-                    instance.m_CommandStack.Peek() as PushBackInstruction != null ||
-                    instance.m_CommandStack.Peek() as MoveLinkedFourInstruction != null ||
-                    instance.m_CommandStack.Peek() as LinkedPushBackInstruction != null ) 
+                if (instance.m_CommandStack.Peek() is MoveLinkedInstruction || 
+                    instance.m_CommandStack.Peek() is PushBackInstruction ||
+                    instance.m_CommandStack.Peek() is MoveLinkedFourInstruction ||
+                    instance.m_CommandStack.Peek() is LinkedPushBackInstruction ) 
                 {
                     // A marker adds one and subtracts its numberOfMoves, so linked moves count as
                     // one player move overall. Example: marker of 3 gives 1 - 3, then three
                     // counted commands bring it back to +1.
                     toRemoveFromCount++;
-                    if (instance.m_CommandStack.Peek() as MoveLinkedInstruction != null)
+                    if (instance.m_CommandStack.Peek() is MoveLinkedInstruction)
                     {
                         MoveLinkedInstruction tempInstruction = (MoveLinkedInstruction)instance.m_CommandStack.Pop();
                         toRemoveFromCount -= tempInstruction.numberOfMoves;
                     }
-                    else if (instance.m_CommandStack.Peek() as MoveLinkedFourInstruction != null)
+                    else if (instance.m_CommandStack.Peek() is MoveLinkedFourInstruction)
                     {
                         MoveLinkedFourInstruction tempInstruction = (MoveLinkedFourInstruction)instance.m_CommandStack.Pop();
                         toRemoveFromCount -= tempInstruction.numberOfMoves;
                     }
-                    else if (instance.m_CommandStack.Peek() as PushBackInstruction != null)
+                    else if (instance.m_CommandStack.Peek() is PushBackInstruction)
                     {
                         
                         PushBackInstruction tempInstruction = (PushBackInstruction)instance.m_CommandStack.Pop();
@@ -437,7 +437,7 @@ namespace ExtendedEvents
                 else
                 {
                     // Container rotations are not counted as moves.
-                    if (!(temp as RotateContainerCommand != null))
+                    if (!(temp is RotateContainerCommand))
                     {
                         toRemoveFromCount++;
                     }
