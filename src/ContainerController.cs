@@ -74,13 +74,13 @@ public class ContainerController : MonoBehaviour {
     {
 		// Grid size comes from the x scale alone, so the container is assumed cubic; a scale of 3
 		// gives 3x3x3 = 27 placeholders.
-		int initNum = (int)m_Transform.localScale.x;
+		int gridSize = (int)m_Transform.localScale.x;
 		// Centres the grid on the container: for size 3 the offset is (1,1,1), so cells span -1..1
 		// on each axis around the position.
-		Vector3 offset = new Vector3 (1f, 1f, 1f) * (0.5f * (initNum - 1));
-		for (int i = 0; i < initNum; i++) {
-			for (int j = 0; j < initNum; j++) {
-				for (int k = 0; k < initNum; k++) {
+		Vector3 offset = Vector3.one * (0.5f * (gridSize - 1));
+		for (int i = 0; i < gridSize; i++) {
+			for (int j = 0; j < gridSize; j++) {
+				for (int k = 0; k < gridSize; k++) {
 					GameObject tempHolder = Instantiate(placeHolder,
 						new Vector3 (i, j, k) - offset + m_Transform.position, 
 						Quaternion.identity);
@@ -257,10 +257,6 @@ public class ContainerController : MonoBehaviour {
 		// Input stays off for the whole explode and return, and is re-enabled only at the end.
 		EventManager.PostMessage<InputControlAllowedMessage> (new InputControlAllowedMessage (false));
 
-		Vector3 axis = new Vector3 ();
-		float angle = 0f;
-		m_Transform.rotation.ToAngleAxis (out angle, out axis);
-
 		yield return StartCoroutine (ExplodePuzzle ());
 		yield return StartCoroutine (ReturnPuzzle (toCheckpoint));
 
@@ -359,7 +355,7 @@ public class ContainerController : MonoBehaviour {
         float angle = 0f;
         m_Transform.rotation.ToAngleAxis(out angle, out axis);
         // A zero axis means no rotation to undo, so no reset message is sent.
-        if (axis != new Vector3(0,0,0))
+        if (axis != Vector3.zero)
         {
             EventManager.PostMessage<ResetPuzzleMessage>(new ResetPuzzleMessage(axis, angle, toCheckpoint));
         }

@@ -25,7 +25,6 @@ public class FourMoveBox : BoxMover
     {
         base.Awake();
 
-        Mesh tempMesh = GetComponent<MeshFilter>().sharedMesh;
         // Mesh is chosen by linkChannel, so linkChannel must be a valid index into
         // fourMoverMeshes.
         GetComponent<MeshFilter>().sharedMesh = GameManager.instance.fourMoverMeshes[linkChannel];
@@ -63,9 +62,8 @@ public class FourMoveBox : BoxMover
         {
             foreach (MoveDirection move in invalidMoves)
             {
-                // Inspector-marked invalid directions count as already used; the & 31 keeps the
-                // shift within an int.
-                originalMoves |= (1 << (((int)move) & 31));
+                // Inspector-marked invalid directions count as already used.
+                originalMoves |= (1 << (int)move);
             }
 
             completedMoves |= originalMoves;
@@ -109,14 +107,14 @@ public class FourMoveBox : BoxMover
         // 180.
         preAngle = Mathf.RoundToInt(preAngle);
 
-        float tOL = .5f ;
+        float tolerance = .5f;
 
-        if (preAngle > -tOL && preAngle < tOL)
+        if (preAngle > -tolerance && preAngle < tolerance)
         {
             tempMove = (int)MoveDirection.Up;
         }
 
-        else if (preAngle > (90f - tOL) && preAngle < (90f + tOL))
+        else if (preAngle > (90f - tolerance) && preAngle < (90f + tolerance))
         {
             // At 90° from up, the sign of x tells right from left.
             if (command.direction.x > 0)
@@ -128,7 +126,7 @@ public class FourMoveBox : BoxMover
                 tempMove = (int)MoveDirection.Left;
             }
         }
-        else if (preAngle > (180f - tOL) && preAngle < (180f + tOL))
+        else if (preAngle > (180f - tolerance) && preAngle < (180f + tolerance))
         {
             tempMove = (int)MoveDirection.Down;
         }
@@ -147,7 +145,7 @@ public class FourMoveBox : BoxMover
         // opposite way.
         if(command.duration != 0)
         {
-            completedMoves &= ~(1 << ((tempMove) & 31));
+            completedMoves &= ~(1 << tempMove);
             if (TryMove(-command.direction, command.duration))
             {       
                 OnUseMove();
@@ -168,7 +166,7 @@ public class FourMoveBox : BoxMover
         }
 
         // The bit is set before trying the move, so a blocked move still uses up the direction.
-        completedMoves |= (1 << ((tempMove) & 31));
+        completedMoves |= (1 << tempMove);
         if (TryMove(command.direction, moveDuration))
         {
             if (!m_Container.linkFourMovers)
@@ -200,7 +198,7 @@ public class FourMoveBox : BoxMover
         if (linkChannel != 0)
         {
             // Bit 4 is added to the face lookup for boxes on a nonzero channel.
-            completedMoves |= (1 << (4 & 31));
+            completedMoves |= (1 << 4);
         }
 
         // 0.501 puts the face just in front of the box's front surface so it is not hidden by it.
@@ -237,7 +235,7 @@ public class FourMoveBox : BoxMover
         }
         else
         {
-             faceChange = GameManager.instance.faceChangeMap.GetFaceChangeDirections(completedMoves | (1 << ( 4 & 31)));
+             faceChange = GameManager.instance.faceChangeMap.GetFaceChangeDirections(completedMoves | (1 << 4));
         }
 
         m_ArrowFace.GetComponent<MeshFilter>().sharedMesh = faceChange.faceMesh;
@@ -314,7 +312,7 @@ public class FourMoveBox : BoxMover
         }
 
         // A zero axis means no container rotation, so the spare face keeps its pose.
-        if (message.rotationAxis != new Vector3(0, 0, 0))
+        if (message.rotationAxis != Vector3.zero)
         {
             faceTransform.position = m_Transform.position +
                                         Quaternion.AngleAxis(message.angle, message.rotationAxis) * Vector3.back * .501f;

@@ -154,8 +154,8 @@ public class MainMenuScript : MonoBehaviour
         // seconds.
         while (!m_InLevelSelect)
         {
-            yield return StartCoroutine(m_Effects.InterpolateAberration(1.9f, -18f));
-            yield return StartCoroutine(m_Effects.InterpolateAberration(1.9f, -9.1f));
+            yield return StartCoroutine(m_Effects.InterpolateAberration(1.9f, m_Effects.levelSelectAberration));
+            yield return StartCoroutine(m_Effects.InterpolateAberration(1.9f, m_Effects.defaultAberration));
             yield return new WaitForSeconds(0.9f);
         }
     }
@@ -556,11 +556,6 @@ public class MainMenuScript : MonoBehaviour
         Transform camTransform = mainCamera.transform;
         Quaternion start = mainCamera.transform.rotation;
 
-        Vector3 axis = new Vector3();
-        float angle = 0f;
-        // angle and axis are never read after this call.
-        camTransform.rotation.ToAngleAxis(out angle, out axis);
-
         while (t < 1)
         {
             camTransform.rotation = Quaternion.Slerp(start, targetRotation, t);
@@ -582,11 +577,6 @@ public class MainMenuScript : MonoBehaviour
         float t = 0;
         float rate = 1 / duration;
 
-        // Hides the defaultFOV field, so landscape resets always use 60 whatever the inspector
-        // holds.
-        float defaultFOV = 60f;
-
-        Camera cam = m_Camera;
         float startFOV = m_Camera.fieldOfView;
 
         while (t < 1)
@@ -595,11 +585,11 @@ public class MainMenuScript : MonoBehaviour
             if (Input.deviceOrientation == DeviceOrientation.LandscapeLeft ||
                 Input.deviceOrientation == DeviceOrientation.LandscapeRight)
             {
-                cam.fieldOfView = defaultFOV;
+                m_Camera.fieldOfView = defaultFOV;
                 isChangingFOV = false;
                 yield break;
             }
-            cam.fieldOfView = Easing.InterpolateFloat(startFOV, fov, t, EasingType.Linear,
+            m_Camera.fieldOfView = Easing.InterpolateFloat(startFOV, fov, t, EasingType.Linear,
                 Easing.EaseInFloat, 0, 2);
             
             t += rate * Time.deltaTime;
@@ -607,7 +597,7 @@ public class MainMenuScript : MonoBehaviour
             yield return null;
         }
 
-        cam.fieldOfView = fov;
+        m_Camera.fieldOfView = fov;
         isChangingFOV = false;
     }
 

@@ -21,7 +21,6 @@ public class PuzzleSelect : MonoBehaviour {
         // images, in hierarchy order.
         var tempImages = GetComponentsInChildren<Image>(true);
         unlockImages = new List<Image>();
-        selectedButtons = new Button[5];
         selectedButtons = GetComponentsInChildren<Button>(true);
         foreach (var image in tempImages)
         {

@@ -63,7 +63,6 @@ public class ScreenResolutionController : MonoBehaviour {
         fullscreenToggle.isOn = Screen.fullScreen;
         StartCoroutine(AllowToggle(.8f));
 
-        var currentResolution = Screen.currentResolution;
         // Uses the window size from Screen.width/height, not the monitor mode.
         prevX = propX = Screen.width;
         prevY = propY = Screen.height;
@@ -75,7 +74,7 @@ public class ScreenResolutionController : MonoBehaviour {
     {
         int currentIndex = AddCurrentResolution();
 
-        ConvertResolutionDdataToString();
+        ConvertResolutionDataToString();
         resolutionDropdown.AddOptions(m_StringResolutionOptions);
 
         // Hack to set current resolution to true in dropdown menu
@@ -88,7 +87,6 @@ public class ScreenResolutionController : MonoBehaviour {
     int AddCurrentResolution()
     {
         FakeResolution current = new FakeResolution(Screen.currentResolution.width, Screen.currentResolution.height);
-        int index = -1;
 
         for (int i = 0; i < resolutionOptions.Count; i++)
         {
@@ -97,15 +95,14 @@ public class ScreenResolutionController : MonoBehaviour {
             if (current.height != resolutionOptions[i].height)
                 continue;
 
-            index = i;
-            return index;
+            return i;
         }
 
         resolutionOptions.Add(current);
         return resolutionOptions.Count - 1;
     }
 
-    void ConvertResolutionDdataToString()
+    void ConvertResolutionDataToString()
     {
         foreach(var option in resolutionOptions)
         {

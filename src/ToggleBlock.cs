@@ -159,7 +159,7 @@ public class ToggleBlock : BoxMover
 	}
 
     IEnumerator FlashRed(float duration, int cycles){
-        Color startColor = new Color(1f, 1f, 1f, 1f);
+        Color startColor = Color.white;
         Color target;
         if (activated) {
             // Red over 1 on an activated block gives a stronger tint.

@@ -55,9 +55,7 @@ public class VolumeController : MonoBehaviour
 
     public int GetSliderValue(float volume)
     {
-        float slider = ((5 * volume) / SoundManager.instance.maxMusicVolume);
-        int rounded = Mathf.RoundToInt(slider);
-        return rounded;
+        return Mathf.RoundToInt((5 * volume) / SoundManager.instance.maxMusicVolume);
     }
 
 
