@@ -153,11 +153,11 @@ public class ArrowBoxMover : BoxMover
 	//Update temp face on rotating container
 	void UpdateFaceArrow(ExtendedEvents.UpdateSingleDirectionFaceMessage message)
 	{
-		Transform transform = m_TempArrowFace.transform;
+		Transform faceTransform = m_TempArrowFace.transform;
 		// The offset is rotated by the negative angle while the rotation uses the negated axis;
 		// both turn the same way, keeping the face placed on the box as the container turns.
-		transform.position = m_Transform.position + Quaternion.AngleAxis(-message.angle,message.rotationAxis) * Vector3.back * 0.501f;
-		transform.rotation = Quaternion.AngleAxis(message.angle,-message.rotationAxis) * m_TempArrowComponent.initialRotation; 
+		faceTransform.position = m_Transform.position + Quaternion.AngleAxis(-message.angle,message.rotationAxis) * Vector3.back * 0.501f;
+		faceTransform.rotation = Quaternion.AngleAxis(message.angle,-message.rotationAxis) * m_TempArrowComponent.initialRotation; 
 		m_TempArrowFace.SetActive(true);
 	}
 	
@@ -190,10 +190,10 @@ public class ArrowBoxMover : BoxMover
 	{
 		// Without a face prefab no faces were ever created, so there is nothing to reset.
 		if(!kArrowFace) return;
-		Transform transform = m_TempArrowFace.transform;
+		Transform faceTransform = m_TempArrowFace.transform;
 		try{
-			transform.position = m_Transform.position + Quaternion.AngleAxis(message.angle,message.rotationAxis) * Vector3.back * 0.501f;
-			transform.rotation = Quaternion.AngleAxis(message.angle,message.rotationAxis);
+			faceTransform.position = m_Transform.position + Quaternion.AngleAxis(message.angle,message.rotationAxis) * Vector3.back * 0.501f;
+			faceTransform.rotation = Quaternion.AngleAxis(message.angle,message.rotationAxis);
 		}
 		catch(Exception)
 		{

@@ -351,12 +351,12 @@ public class InputManager : MonoBehaviour
         return false;
     }
 
-    void SelectObject(GameObject tempGO)
+    void SelectObject(GameObject selected)
     {
         if (inFocusObject)
             DeselectObject();
 
-        inFocusObject = tempGO;
+        inFocusObject = selected;
 
         EventManager.PostMessage(new SelectObjectMessage(inFocusObject));
 

@@ -141,11 +141,11 @@ public class SequenceSelectManager : MonoBehaviour
 
         // Runs after seeding too, so the bonus sequence is always wired to its saved entries
         // through the fixed offset 90, and joins the list once.
-        SequenceSelectButton_Final sequenceSevenButton_;
-        if ((sequenceSevenButton_ = ButtonSevenImage.GetComponent<SequenceSelectButton_Final>()))
+        SequenceSelectButton_Final finalButton;
+        if ((finalButton = ButtonSevenImage.GetComponent<SequenceSelectButton_Final>()))
         {
-            sequenceSevenButton_.sequenceToLoad.AssignPuzzleInfo(sequenceSevenButton_.sequenceConfig, SaveLoad.puzzleInfo);
-            m_Sequences.Add(sequenceSevenButton_.sequenceToLoad);
+            finalButton.sequenceToLoad.AssignPuzzleInfo(finalButton.sequenceConfig, SaveLoad.puzzleInfo);
+            m_Sequences.Add(finalButton.sequenceToLoad);
         }
 
         // Sorting by id makes m_Sequences[0] to [5] sequences 1 to 6, with the bonus one last; all
@@ -215,18 +215,18 @@ public class SequenceSelectManager : MonoBehaviour
         StartCoroutine(m_Sliders[1].InterpolateSlider(m_Sequences[0].totalStars + m_Sequences[1].totalStars, UpdateButtonActivation, fillDuration));
         yield return new WaitForSeconds(waitTime);
 
-        var tempOne = m_Sequences[0].completedPuzzles + m_Sequences[1].completedPuzzles + m_Sequences[2].completedPuzzles;
-        StartCoroutine(m_Sliders[2].InterpolateSlider(tempOne, UpdateButtonActivation, fillDuration));
+        var firstThreeCompleted = m_Sequences[0].completedPuzzles + m_Sequences[1].completedPuzzles + m_Sequences[2].completedPuzzles;
+        StartCoroutine(m_Sliders[2].InterpolateSlider(firstThreeCompleted, UpdateButtonActivation, fillDuration));
         yield return new WaitForSeconds(waitTime);
 
-        var tempTwo = m_Sequences[0].totalStars + m_Sequences[1].totalStars + m_Sequences[2].totalStars;
-        StartCoroutine(m_Sliders[3].InterpolateSlider(tempTwo, UpdateButtonActivation, fillDuration));
+        var firstThreeStars = m_Sequences[0].totalStars + m_Sequences[1].totalStars + m_Sequences[2].totalStars;
+        StartCoroutine(m_Sliders[3].InterpolateSlider(firstThreeStars, UpdateButtonActivation, fillDuration));
         yield return new WaitForSeconds(waitTime);
 
-        StartCoroutine(m_Sliders[4].InterpolateSlider(tempOne + m_Sequences[3].completedPuzzles + m_Sequences[4].completedPuzzles, UpdateButtonActivation, fillDuration));
+        StartCoroutine(m_Sliders[4].InterpolateSlider(firstThreeCompleted + m_Sequences[3].completedPuzzles + m_Sequences[4].completedPuzzles, UpdateButtonActivation, fillDuration));
         yield return new WaitForSeconds(waitTime);
 
-        StartCoroutine(m_Sliders[5].InterpolateSlider(tempTwo + m_Sequences[3].totalStars + m_Sequences[4].totalStars, UpdateButtonActivation, fillDuration));
+        StartCoroutine(m_Sliders[5].InterpolateSlider(firstThreeStars + m_Sequences[3].totalStars + m_Sequences[4].totalStars, UpdateButtonActivation, fillDuration));
         yield return new WaitForSeconds(waitTime);
 
         StartCoroutine(m_Sliders[6].InterpolateSlider(totalComplete, UpdateButtonActivation, fillDuration));

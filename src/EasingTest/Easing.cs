@@ -179,12 +179,12 @@ namespace EasingTest{
 		
 		
 		IEnumerator Spawn(){
-			Vector3 temp = Vector3.zero;
+			Vector3 start = Vector3.zero;
 			Vector3 end = new Vector3(1f,1f,0f);
 			float t = 0.0f;
 			while (t <= 1.0f){
-				GameObject tempObj = Instantiate(obj, Easing.InterpolateVector(temp, end, t, e, vectorEaseFunc), Quaternion.identity);
-				ballList.Add (tempObj);
+				GameObject ball = Instantiate(obj, Easing.InterpolateVector(start, end, t, e, vectorEaseFunc), Quaternion.identity);
+				ballList.Add (ball);
 				t += rate;
 				yield return null;
 				
@@ -198,12 +198,12 @@ namespace EasingTest{
 		}
 
 		IEnumerator MovePlayer(float duration){
-			GameObject temp = Instantiate(obj, Vector3.zero, Quaternion.identity);
-			Vector3 tempPos = temp.transform.position;
+			GameObject player = Instantiate(obj, Vector3.zero, Quaternion.identity);
+			Vector3 startPosition = player.transform.position;
 			float t = 0f;
 			float rate = 1.0f/duration;
 			while(t <= 1.0f){
-				temp.transform.position = vectorEaseFunc(tempPos, destination, t, e);
+				player.transform.position = vectorEaseFunc(startPosition, destination, t, e);
 				t += rate * Time.deltaTime;
 				yield return null;
 			}
