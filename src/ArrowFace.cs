@@ -40,6 +40,6 @@ public class ArrowFace : MonoBehaviour {
 		}
 		// The rotation is copied at init time and used later as the base when the temp face is
 		// rotated.
-		initialRotation = new Quaternion(transform.rotation.x,transform.rotation.y,transform.rotation.z,transform.rotation.w);
+		initialRotation = transform.rotation;
 	}
 }

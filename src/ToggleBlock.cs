@@ -78,7 +78,7 @@ public class ToggleBlock : BoxMover
             return;
         }
         // Flips activated.
-        activated = (activated) ? false : true;
+        activated = !activated;
         SoundManager.instance.PlaySingle(SoundManager.instance.toggleBlockSuccess);
         ToggleAppearance();
     }

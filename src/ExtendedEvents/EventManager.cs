@@ -41,7 +41,7 @@ namespace ExtendedEvents
             {
                 int queueCount = m_EventQueue.Count;
             }
-            catch (System.NullReferenceException e)
+            catch (System.NullReferenceException)
             {
                 m_EventQueue = new Queue<MessageInfo>();
             }
@@ -155,7 +155,7 @@ namespace ExtendedEvents
                     }
                 }
             }
-            catch (System.NullReferenceException e)
+            catch (System.NullReferenceException)
             {
                 Debug.Log("Why on Earth would this be null?");
                 m_EventQueue = new Queue<MessageInfo>();
@@ -387,7 +387,6 @@ namespace ExtendedEvents
                 yield break;
             }
             instance.isStackClearing = true;
-            bool commandExecuted = false;
             int toRemoveFromCount = 0;
 
             while (instance.m_CommandStack.Count > 0)
@@ -430,18 +429,13 @@ namespace ExtendedEvents
                 // Throws if a marker was the last entry, as the stack is empty here.
                 MessageInfo temp = instance.m_CommandStack.Pop();
 
-                if (!instance.typeLookup.ContainsKey(temp.GetType()))
-                {
-                    commandExecuted = false;
-                }
-                else
+                if (instance.typeLookup.ContainsKey(temp.GetType()))
                 {
                     // Container rotations are not counted as moves.
                     if (!(temp is RotateContainerCommand))
                     {
                         toRemoveFromCount++;
                     }
-                    commandExecuted = true;
                 }
 
             }
