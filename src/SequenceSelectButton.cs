@@ -107,15 +107,12 @@ public class SequenceSelectButton : MonoBehaviour, IPointerDownHandler, IPointer
         
         if (sequenceButton.interactable)
         {
-            if (sequenceButton.interactable)
-            {
-                // Clears the previous button's load handler so the shared pop-up loads only this
-                // sequence.
-                panel.button.onClick.RemoveAllListeners();
-                panel.button.onClick.AddListener(() => {
-                    StartCoroutine(OnSequenceButtonPress());
-                });
-            }
+            // Clears the previous button's load handler so the shared pop-up loads only this
+            // sequence.
+            panel.button.onClick.RemoveAllListeners();
+            panel.button.onClick.AddListener(() => {
+                StartCoroutine(OnSequenceButtonPress());
+            });
             panel.button.interactable = true;
         }
         else

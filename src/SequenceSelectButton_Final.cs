@@ -70,14 +70,11 @@ public class SequenceSelectButton_Final : MonoBehaviour, IPointerDownHandler, IP
 
         if (sequenceButton.interactable)
         {
-            if (sequenceButton.interactable)
+            panel.button.onClick.RemoveAllListeners();
+            panel.button.onClick.AddListener(() =>
             {
-                panel.button.onClick.RemoveAllListeners();
-                panel.button.onClick.AddListener(() =>
-                {
-                    StartCoroutine(OnSequenceButtonPress());
-                });
-            }
+                StartCoroutine(OnSequenceButtonPress());
+            });
             panel.button.interactable = true;
         }
         else
