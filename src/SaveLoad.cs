@@ -47,13 +47,11 @@ public static class SaveLoad
         {
             using FileStream file = File.Create(path);
             formatter.Serialize(file, puzzleInfo);
-            file.Close();
         }
         else
         {
             using FileStream file = File.Open(path, FileMode.Truncate);
             formatter.Serialize(file, puzzleInfo);
-            file.Close();
         }
 
         string playerPath = Application.persistentDataPath + "/playerr.tss";
@@ -62,7 +60,6 @@ public static class SaveLoad
             Debug.Log("No Player data");
             using FileStream file = File.Create(playerPath);
             formatter.Serialize(file, playerData);
-            file.Close();
         }
         else
         {
@@ -70,7 +67,6 @@ public static class SaveLoad
             {
                 using FileStream file = File.Open(playerPath, FileMode.Truncate);
                 formatter.Serialize(file, playerData);
-                file.Close();
             }
         }
 
@@ -94,7 +90,6 @@ public static class SaveLoad
                 // A corrupt or truncated file counts as none.
                 return false;
             }
-            file.Close();
             return true;
         }
         return false;
@@ -117,7 +112,6 @@ public static class SaveLoad
                 // A corrupt or truncated file counts as none.
                 return false;
             }
-            file.Close();
             Debug.Log(playerData.sfxVolume);
             return true;
         }
